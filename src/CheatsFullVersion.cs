@@ -90,8 +90,8 @@ public class CheatsFullVersion : MonoBehaviour
             }
             else
             {
-                if (brabeVik.GameManager.Instance)
-                    brabeVik.GameManager.Instance.AddMoney(10000);
+                if (eslrqLhtkPv4284Nm5090X2391.GameManager.Instance)
+                    eslrqLhtkPv4284Nm5090X2391.GameManager.Instance.AddMoney(10000);
             }
             // Resetting lets the money fallback trigger again; the button path stops checking
             // after activation.

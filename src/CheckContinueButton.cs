@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using brabeVik;
+using eslrqLhtkPv4284Nm5090X2391;
 
 public class CheckContinueButton:MonoBehaviour{
     public ShopItem DeadAnimalImage;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using brabeVik;
+using eslrqLhtkPv4284Nm5090X2391;
 
 /// <summary>
 /// One name/value row of a balance sheet tab.

@@ -78,6 +78,9 @@ public class FlyAbility : MoveAbility {
 
 		animal.rb.useGravity = false;
 
+		if (trigger != null)
+			trigger.itemCheckers.Add (this);
+
 		if (move != this && animal == Player.Instance)
 			move.AddDeactivator (this);
 

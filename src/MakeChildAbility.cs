@@ -308,7 +308,7 @@ public class MakeChildAbility : ActiveAbility {
 
     /// <summary>
     /// Returns null when the prefab has no ChildAbility; callers that use the result dereference it
-    /// directly.
+    /// directly. The female given becomes the child's mother.
     /// </summary>
     ChildAbility MakeChild(AllyAbility female = null)
     {
@@ -320,6 +320,8 @@ public class MakeChildAbility : ActiveAbility {
             childs.Add(child);
             child.home = home;
             child.parent = this;
+            if (female != null)
+                child.parentFemale = female.animal;
         }
         return child;
     }
@@ -358,7 +360,7 @@ public class MakeChildAbility : ActiveAbility {
         ClearActivators();
 
         // Each completed litter awards 50 money.
-        Game.GameManager.Instance.AddMoney(50);
+        eslrqLhtkPv4284Nm5090X2391.GameManager.Instance.AddMoney(50);
     }
 
     public void StartGrowUp() {
@@ -401,7 +403,7 @@ public class MakeChildAbility : ActiveAbility {
         }
         PlayerPrefs.SetInt("childsCount", 0);
         childs.Clear();
-        Game.GameManager.Instance.ShowInfo("All your childs starved to death", 3);
+        eslrqLhtkPv4284Nm5090X2391.GameManager.Instance.ShowInfo("All your childs starved to death", 3);
         // Losing the litter resets mission progress.
         MissionManager.Instance.Reset();
         childsTimerBar.gameObject.SetActive(false);

@@ -25,7 +25,7 @@ public class Mission : MonoBehaviour {
 	/// Returns false outside mission mode or once all tasks are done; otherwise whatever the
 	/// current task reports.
 	/// </summary>
-	public static bool Progress(TaskType progressType, int count){
+	public static bool Progress(TaskType progressType, int count = 1){
         if (MissionManager.Instance == null || MissionManager.Instance.missionMode == false)
             return false;
         return Instance.currentTask < Instance.tasks.Count && Instance.tasks[Instance.currentTask].SetProgress(progressType, count);
@@ -85,6 +85,7 @@ public class Mission : MonoBehaviour {
 			if (launchNext) {
 				PlayerPrefs.SetInt (("Mission_" + name + "_progress"), 0);
 				MissionManager.Instance.NextMission ();
+				return;
 			} else {
 				Debug.LogError ("Generate new task");
 				Generate ();

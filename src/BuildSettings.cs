@@ -1,0 +1,7 @@
+/// <summary>
+/// Switches of the build; the host sets them.
+/// </summary>
+public static class BuildSettings
+{
+    public static bool cheats;
+}

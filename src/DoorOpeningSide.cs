@@ -1,0 +1,5 @@
+enum DoorOpeningSide
+{
+    Positive,
+    Negative
+}

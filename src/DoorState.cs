@@ -1,0 +1,7 @@
+enum DoorState
+{
+    Closed,
+    Opening,
+    Open,
+    Closing
+}

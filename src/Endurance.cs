@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Endurance : Stat
+{
+    public void Change(float delta)
+    {
+        Value += delta;
+    }
+}

@@ -1,0 +1,14 @@
+public enum TaskType
+{
+    None,
+    Eat,
+    KillPeacefulAnimal,
+    KillPredator,
+    KillBoss,
+    GrowToAdult,
+    FindFemale,
+    GetChildToAGroup,
+    MoveFemaleToHome,
+    MakeAChild,
+    GrowAChild
+}

@@ -1,0 +1,40 @@
+// Stand-in for Unity's AudioSource and AudioClip (engine stand-in for running the game's scripts under .NET).
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        public AudioClip() { }
+        public AudioClip(string name) { this.name = name; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        bool playing;
+        bool paused;
+
+        public bool isPlaying { get { return playing; } }
+        // Host: the last clip given to PlayOneShot and how many one-shots were played.
+        public AudioClip lastOneShotClip { get; private set; }
+        public int oneShotCount { get; private set; }
+
+        public void PlayOneShot(AudioClip clip)
+        {
+            lastOneShotClip = clip;
+            oneShotCount++;
+        }
+
+        public void Play() { playing = clip != null; paused = false; }
+        public void Stop() { playing = false; paused = false; }
+
+        public void Pause()
+        {
+            paused = playing || paused;
+            playing = false;
+        }
+
+        // Resumes the clip; a source with a clip that was never started starts playing too.
+        public void UnPause() { Play(); }
+    }
+}
