@@ -14,19 +14,10 @@ public static class Example
     {
         float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 30;
         Scene.Open();
-        PlayerPrefs.SetInt("MissionsMode", 1);
         Scene.World(new Vector3(-8, 0, 6), new Vector3(8, 0, 8), new Vector3(6, 0, -8), new Vector3(-6, 0, -6));
         Scene.Food(new Vector3(3, 0, 3));
 
-        GameObject missionsObject = Scene.Object("MissionManager");
-        missionsObject.SetActive(false);
-        var missions = missionsObject.AddComponent<MissionManager>();
-        missions.missionName = Scene.Add<UnityEngine.UI.Text>("missionName", missions.transform);
-        missions.pauseMissionName = Scene.Add<UnityEngine.UI.Text>("pauseMissionName", missions.transform);
-        missions.availableTasks = new[] { TaskType.Eat, TaskType.KillPeacefulAnimal };
-        var mission = Scene.Add<Mission>("Mission", missions.transform);
-        mission.tasks = new System.Collections.Generic.List<Task> { new Task(TaskType.Eat, 1), new Task(TaskType.KillPeacefulAnimal, 1) };
-        missions.gameObject.SetActive(true);
+        var missions = Scene.Missions(new Task(TaskType.Eat, 1), new Task(TaskType.KillPeacefulAnimal, 1));
 
         var player = Scene.Animal<Player>("Player", Vector3.zero, Animal.Side.Ally, false,
             typeof(MoveAbility), typeof(AttackAbility), typeof(EatAbility), typeof(Health), typeof(Satiety), typeof(Endurance));

@@ -27,7 +27,7 @@ public static class Scene
         var go = new GameObject(name);
         if (parent != null)
             go.transform.SetParent(parent);
-        go.transform.position = position;
+        go.transform.localPosition = position;
         return go;
     }
 
@@ -141,5 +141,22 @@ public static class Scene
         var food = go.AddComponent<Food>();
         food.size = 0.5f;
         return food;
+    }
+
+    /// <summary>
+    /// The MissionManager with one mission of the given tasks, in mission mode.
+    /// </summary>
+    public static MissionManager Missions(params Task[] tasks)
+    {
+        PlayerPrefs.SetInt("MissionsMode", 1);
+        GameObject go = Object("MissionManager");
+        go.SetActive(false);
+        var missions = go.AddComponent<MissionManager>();
+        missions.missionName = Add<Text>("missionName", go.transform);
+        missions.pauseMissionName = Add<Text>("pauseMissionName", go.transform);
+        missions.availableTasks = new[] { TaskType.Eat, TaskType.KillPeacefulAnimal };
+        Add<Mission>("Mission", go.transform).tasks = new List<Task>(tasks);
+        go.SetActive(true);
+        return missions;
     }
 }

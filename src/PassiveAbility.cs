@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class PassiveAbility : Ability
 {
-    public float refreshTime = 1;
+    public float refreshTime = 0.1f;
     public float delay;
 
     Coroutine refresh;

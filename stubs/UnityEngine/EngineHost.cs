@@ -148,7 +148,8 @@ namespace UnityEngine
                 {
                     foreach (MethodInfo m in t.GetMethods(flags))
                     {
-                        if (m.Name == name && m.GetParameters().Length == arity)
+                        ParameterInfo[] ps = m.GetParameters();
+                        if (m.Name == name && ps.Length == arity && (arity == 0 || ps[0].ParameterType == typeof(Collider)))
                         {
                             found = m;
                             break;

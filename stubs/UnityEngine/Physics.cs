@@ -120,7 +120,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         public const int AllLayers = -1;
 
-        // Overlapping pairs that involve a trigger, keyed by the two instance ids, in order of entry.
+        // Overlapping pairs (at least one a trigger) found on the last fixed step.
         static List<(Collider a, Collider b)> pairs = new List<(Collider, Collider)>();
 
         internal static void ResetState()
