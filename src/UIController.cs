@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -44,31 +45,26 @@ public class UIController : MonoBehaviour
     public void ShowProgressBar(Sprite sprite, float from, float to, float seconds, bool hideAtEnd)
     {
         ResetProgressBar(sprite, from);
-        progressCoroutine = StartCoroutine(ProgressCoroutine(from, to, seconds, hideAtEnd));
-    }
-
-    IEnumerator ProgressCoroutine(float from, float to, float seconds, bool hideAtEnd)
-    {
-        float start = Time.realtimeSinceStartup;
-        float t = 0;
-        while (t < 1)
+        progressCoroutine = StartCoroutine(InRealTime(seconds, t =>
         {
-            yield return null;
-            t = Mathf.Clamp01((Time.realtimeSinceStartup - start) / seconds);
             progressBar.fillAmount = Mathf.Lerp(from, to, t);
-        }
-        if (hideAtEnd)
-            progressBar.gameObject.SetActive(false);
+            if (t == 1 && hideAtEnd)
+                progressBar.gameObject.SetActive(false);
+        }));
     }
 
     public void FadeTo(Color color, float seconds)
     {
         if (fadeCoroutine != null)
             StopCoroutine(fadeCoroutine);
-        fadeCoroutine = StartCoroutine(FadeCoroutine(fade.color, color, seconds));
+        Color from = fade.color;
+        fadeCoroutine = StartCoroutine(InRealTime(seconds, t => fade.color = Color.Lerp(from, color, t)));
     }
 
-    IEnumerator FadeCoroutine(Color from, Color to, float seconds)
+    /// <summary>
+    /// Calls step each frame with the part of the seconds gone, up to 1.
+    /// </summary>
+    IEnumerator InRealTime(float seconds, UnityAction<float> step)
     {
         float start = Time.realtimeSinceStartup;
         float t = 0;
@@ -76,7 +72,7 @@ public class UIController : MonoBehaviour
         {
             yield return null;
             t = Mathf.Clamp01((Time.realtimeSinceStartup - start) / seconds);
-            fade.color = Color.Lerp(from, to, t);
+            step(t);
         }
     }
 
