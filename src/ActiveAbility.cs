@@ -23,9 +23,12 @@ public class ActiveAbility : Ability
     public override void AbilityAwake()
     {
         base.AbilityAwake();
-        if (button != null)
-            button.onClick.AddListener(Click);
         UpdateState();
+        if (button != null)
+        {
+            button.onClick.AddListener(Click);
+            button.gameObject.SetActive(gameObject.activeSelf);
+        }
     }
 
     void Click()
