@@ -12,8 +12,10 @@ public class Sleepinness : Stat
         {
             bool wasAwake = base.Value > 0;
             base.Value = value;
+            if (!wasAwake || base.Value > 0)
+                return;
             SleepAbility sleep = GetAbility<SleepAbility>();
-            if (wasAwake && base.Value == 0 && sleep != null)
+            if (sleep != null)
                 sleep.ForcedSleep();
         }
     }
