@@ -23,6 +23,7 @@ public static class Example
             typeof(MoveAbility), typeof(AttackAbility), typeof(EatAbility), typeof(Health), typeof(Satiety), typeof(Endurance));
         player.GetAbility<MoveAbility>().refreshTime = 0.02f;
         player.GetAbility<AttackAbility>().perLevelDamage = new float[] { 10 };
+        player.GetAbility<Satiety>().decreaseSpeed = 1;
 
         var deer = Bot("Deer", new Vector3(-5, 0, 5), Animal.Side.Neutral, typeof(PeacefulAbility));
         var wolf = Bot("Wolf", new Vector3(12, 0, -12), Animal.Side.Enemie, typeof(PeacefulAbility), typeof(AgressiveAbility));

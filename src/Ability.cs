@@ -26,6 +26,11 @@ public class Ability : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Set by AbilityStart, so that an ability started early (ForceStart) is not started again.
+    /// </summary>
+    public bool started { get; private set; }
+
     public virtual bool active
     {
         get { return deactivators.Count == 0; }
@@ -48,7 +53,10 @@ public class Ability : MonoBehaviour
 
     public virtual void AbilityAwake() { }
 
-    public virtual void AbilityStart() { }
+    public virtual void AbilityStart()
+    {
+        started = true;
+    }
 
     public virtual void Act() { }
 

@@ -52,21 +52,36 @@ public class ActiveAbility : Ability
         if (activators.Contains(activator))
             return;
         activators.Add(activator);
-        UpdateState();
+        UpdateActivators();
     }
 
     public bool RemoveActivator(Object activator)
     {
-        if (!activators.Remove(activator))
-            return false;
-        UpdateState();
-        return true;
+        bool removed = activators.Remove(activator);
+        UpdateActivators();
+        return removed;
     }
 
     protected void ClearActivators()
     {
         activators.Clear();
+        UpdateActivators();
+    }
+
+    /// <summary>
+    /// After a change of activators the button follows the state, also when the state stayed the
+    /// same (a button hidden for a while, as during a sleep, shows again).
+    /// </summary>
+    void UpdateActivators()
+    {
+        bool wasActive = gameObject.activeSelf;
         UpdateState();
+        if (gameObject.activeSelf != wasActive)
+            return;
+        if (active)
+            OnActivate();
+        else
+            OnDeactivate();
     }
 
     protected override void OnActivate()

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// An animal: its abilities sit on its child objects. Awake gathers them (inactive ones too) and
-/// wakes them; Start starts them and applies their levels.
+/// wakes them; Start starts those not already started (ForceStart) and applies their levels.
 /// </summary>
 public class Animal : MonoBehaviour
 {
@@ -28,7 +28,8 @@ public class Animal : MonoBehaviour
     protected virtual void Start()
     {
         foreach (var ability in abilities)
-            ability.AbilityStart();
+            if (!ability.started)
+                ability.AbilityStart();
         foreach (var ability in abilities)
             ability.UpdateLevel();
     }

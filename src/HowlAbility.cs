@@ -5,6 +5,12 @@ public class HowlAbility : ActiveAbility {
 
 	public ParticleSystem HowlParticle;
 
+	public override void AbilityAwake ()
+	{
+		base.AbilityAwake ();
+		AddActivator (this);
+	}
+
 	public override void AbilityStart ()
 	{
 		base.AbilityStart ();

@@ -205,6 +205,8 @@ public class MakeChildAbility : ActiveAbility {
         {
             MakeChild(female);
         }
+        childsCount += childCount + 1;
+        PlayerPrefs.SetInt("childsCount", childsCount);
 
         if (female != null) {
             getAllysAbility.allies.Remove(female);

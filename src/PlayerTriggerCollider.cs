@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The animal's reach. It keeps the objects inside its trigger; an object that enters is offered to
-/// each item checker in turn until one claims it, and an object that leaves is unchecked by all.
+/// every item checker, and an object that leaves is unchecked by all.
 /// </summary>
 public class PlayerTriggerCollider : MonoBehaviour
 {
@@ -15,8 +15,7 @@ public class PlayerTriggerCollider : MonoBehaviour
         GameObject item = other.gameObject;
         collidedObjects.Add(item);
         foreach (var checker in itemCheckers.ToArray())
-            if (checker.CheckItem(item))
-                break;
+            checker.CheckItem(item);
     }
 
     void OnTriggerExit(Collider other)

@@ -1,11 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// A stat of the animal, held between 0 and maxValue.
+/// A stat of the animal, held between 0 and maxValue. While it is active it falls by decreaseSpeed
+/// per second.
 /// </summary>
-public class Stat : Ability
+public class Stat : PassiveAbility
 {
     public float startMaxValue = 100;
+    public float decreaseSpeed;
     [SerializeField]
     protected float value = 100;
 
@@ -18,5 +20,11 @@ public class Stat : Ability
     {
         get { return value; }
         set { this.value = Mathf.Clamp(value, 0, maxValue); }
+    }
+
+    public override void Act()
+    {
+        base.Act();
+        Value -= decreaseSpeed * refreshTime;
     }
 }

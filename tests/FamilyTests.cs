@@ -62,8 +62,8 @@ public class FamilyTests : GameTest
             p.GetComponentInChildren<AttackAbility>(true).perLevelDamage = new[] { 10f };
             p.GetComponentInChildren<GrabAbility>(true).feedSprite = new Sprite("feed");
             Scene.Add<Renderer>("body", p.transform).sharedMaterials = new Material[2];
-        }, typeof(MoveAbility), typeof(Health), typeof(AttackAbility), typeof(GrabAbility), typeof(GetAllysAbility),
-           typeof(MakeChildAbility), typeof(AgeAbility), typeof(CustomizeMaterialAbility));
+        }, typeof(MoveAbility), typeof(Health), typeof(AttackAbility), typeof(EatAbility), typeof(GrabAbility), typeof(GetAllysAbility),
+           typeof(SleepAbility), typeof(MakeChildAbility), typeof(AgeAbility), typeof(CustomizeMaterialAbility));
     }
 
     static Food Bag(Vector3 at)
@@ -87,7 +87,8 @@ public class FamilyTests : GameTest
         female = Recruit(player);
         GameObject home = Solid("Home", new Vector3(0, 0, 1.5f));
         EngineHost.Frame();
-        player.GetAbility<MakeChildAbility>().Act();
+        Assert.True(player.GetAbility<SleepAbility>().button.gameObject.activeSelf);
+        player.GetAbility<MakeChildAbility>().button.Click();
         return home;
     }
 
@@ -98,6 +99,7 @@ public class FamilyTests : GameTest
         GrabAbility grab = player.GetAbility<GrabAbility>();
         Food food = Scene.Food(new Vector3(1, 0, 0));
         EngineHost.Frame();
+        Assert.True(player.GetAbility<EatAbility>().button.gameObject.activeSelf);
         grab.button.Click();
         EngineHost.Run(2.9f);
         Assert.Null(grab.foodInMouth);
@@ -205,6 +207,22 @@ public class FamilyTests : GameTest
         Assert.True(first.GetAbility<AllyAbility>().isAlly);
         Assert.Equal(4, Mission.Instance.currentTask);
         Assert.Equal(0, PlayerPrefs.GetInt("grownChildsCount"));
+
+        Scene.Open();
+        player = Family();
+        EngineHost.Frame();
+        GetAllysAbility get = player.GetAbility<GetAllysAbility>();
+        AllyAbility child = Assert.Single(get.allies);
+        Assert.True(child.isAlly && child.active && child.GetAbility<ChildAbility>() != null);
+        Assert.Equal(1.5f, child.animal.transform.localScale.x);
+        Assert.Equal(1f, child.GetAbility<MoveAbility>().speedMultiplyer);
+        Assert.Same(player.transform, child.GetAbility<PathFindAbility>().target);
+        PlayerPrefs.SetInt("grownChildsCount", 1);
+        player.GetAbility<MakeChildAbility>().LoadGrownsChilds();
+        get.level = 1;
+        EngineHost.Frame();
+        get.Act();
+        Assert.Equal(2, get.allies.Count);
     }
 
     [Fact]

@@ -282,19 +282,27 @@ public class SurvivalTests : GameTest
         SleepsAndWakes(p);
         Assert.Equal(100, Get<Sleepinness>(p).Value);
         Assert.Equal(RigidbodyConstraints.None, p.rb.constraints);
+        Assert.True(On(Get<SleepAbility>(p).button));
     }
 
     [Fact]
-    public void Job05_ForcedSleepKeepsOffAbilitiesOff()
+    public void Job05_StatsFallAndForcedSleepKeepsOffAbilitiesOff()
     {
         var p = Sleeper();
         p.rb.constraints = RigidbodyConstraints.FreezeRotation;
-        Get<Satiety>(p).AddDeactivator(p);
-        Get<Sleepinness>(p).Value = 0;
+        var satiety = Get<Satiety>(p);
+        var sleepiness = Get<Sleepinness>(p);
+        satiety.decreaseSpeed = 10;
+        Run(1);
+        Assert.Equal(90, satiety.Value, 1);
+        satiety.AddDeactivator(p);
+        sleepiness.Value = 0.25f;
+        sleepiness.decreaseSpeed = 1;
         SleepsAndWakes(p);
-        Assert.Equal(30, Get<Sleepinness>(p).Value);
+        Assert.InRange(sleepiness.Value, 28, 30);
         Assert.Equal(RigidbodyConstraints.FreezeRotation, p.rb.constraints);
-        Assert.False(On(Get<Satiety>(p)));
+        Assert.False(On(satiety));
+        Assert.Equal(90, satiety.Value, 1);
     }
 
     [Fact]
@@ -304,11 +312,14 @@ public class SurvivalTests : GameTest
         var howl = Get<HowlAbility>(p);
         howl.level = 2;
         Get<Endurance>(p).Value = 10;
+        howl.buttonCoolDown.coolDown = 60;
         Frame();
-        howl.Act();
+        Assert.True(On(howl.button));
+        howl.button.Click();
         Get<MoveAbility>(p).moveDirection = Vector3.forward;
         Assert.Equal(100, Get<Endurance>(p).Value);
         Assert.Equal(50f / 60f, howl.buttonCoolDown.CD_multiplier, 4);
+        Assert.False(howl.button.interactable);
         Assert.Equal(1, p.animator.GetTriggerCount("howl"));
         Run(2.9f);
         Assert.Equal(0, p.transform.position.z, 3);
