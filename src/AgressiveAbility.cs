@@ -69,6 +69,8 @@ public class AgressiveAbility : PassiveAbility
                 // Targeting its own transform stops the path finder from following the player.
                 pathFinder.target = animal.transform;
                 triggerCollider.itemCheckers.Remove(this);
+                // No leave is reported while unregistered, so the list starts afresh.
+                otherAnimals.Clear();
             }
         }
 

@@ -86,18 +86,18 @@ public class AttackAbility : ActiveAbility
     public override void Act()
     {
         base.Act();
-        if (attackStartTimer == -1)
+        if (attackStartTimer == -1 && CheckEndurance())
         {
             base.Act();
             attackStartTimer = Time.time;
             attacked = false;    
             animal.animator.SetTrigger("attack");
+
+            if (endurance != null)
+                endurance.Change(-enduranceCost);
         }
         // The move delay grows on every Act call, even while a swing is already running.
         moveAbility.delay += animationDuration;
-
-        if (endurance != null)
-            endurance.Change(-5);
     }
 
     private void ActAttack()

@@ -12,6 +12,7 @@ public class CheckContinueButton:MonoBehaviour{
 	/// Shown only outside scene 0 and when the network is reachable; otherwise it hides itself.
 	/// </summary>
 	void OnEnable(){
+		isActive = false;
         if(SceneManager.GetActiveScene().buildIndex != 0 && 
             Application.internetReachability != NetworkReachability.NotReachable){
 			isActive = true;

@@ -94,6 +94,8 @@ public class ChildAbility : PassiveAbility
     protected override void OnDestroy()
     {
         base.OnDestroy();
+        if (runTargetTransform != null)
+            Destroy(runTargetTransform.gameObject);
         // Only an inactive child with zero health lowers the parent's count, and the new count is
         // saved under "childsCount".
         if (!gameObject.activeInHierarchy && healthAbility.Value == 0)

@@ -107,11 +107,12 @@ public class EatAbility : ActiveAbility
 
             // When the food being eaten leaves, the first other food still inside the trigger
             // takes its place.
-            foreach (GameObject obj in trigger.collidedObjects)
-            {
-                if (obj != null && CheckItem(obj))
-                    break;
-            }
+            if (food == null)
+                foreach (GameObject obj in trigger.collidedObjects)
+                {
+                    if (obj != null && CheckItem(obj))
+                        break;
+                }
         }
     }
 }

@@ -176,8 +176,8 @@ public class FlyAbility : MoveAbility {
 
 		animal.rb.useGravity = true;
 
-		// Backward input is not cleared here and survives into the next flight.
 		flyForward = false;
+		flyBackward = false;
 
 		currentFlySpeed = 0;
 

@@ -89,10 +89,12 @@ public class GamePrefabs : MonoBehaviour
             }
             if(spawned[checkIndex].go == null) {
                 // Respawn happens before the freed point is returned, so the new item goes to
-                // another free point.
+                // another free point; with none free it goes back to the freed one.
+                bool noneFree = usefulPoints.Count == 0;
                 if (keepCount)
-                    SpawnItem(usefulPoints.RandomItem());
-                usefulPoints.Add(spawned[checkIndex].point);
+                    SpawnItem(noneFree ? spawned[checkIndex].point : usefulPoints.RandomItem());
+                if (!keepCount || !noneFree)
+                    usefulPoints.Add(spawned[checkIndex].point);
                 spawned.RemoveAt(checkIndex);
                 // Decrement offsets the increment so the entry shifted into this index is checked
                 // next.

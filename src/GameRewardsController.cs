@@ -32,6 +32,11 @@ public class GameRewardsController : MonoBehaviour
 	public List<Reward> rewards;
 
 	void Awake(){
+		// A copy that comes with a later load of the scene gives way to the kept one.
+		if (Instance != this) {
+			Destroy(gameObject);
+			return;
+		}
 		DontDestroyOnLoad(gameObject);
 	}
 }

@@ -22,7 +22,7 @@ public class GrabAbility : ActiveAbility {
 	EatAbility eatAbility;
 	AttackAbility attackAbility;
 	MakeChildAbility makeChildAbility;
-	List<ChildAbility> childs;
+	List<ChildAbility> childs = new List<ChildAbility>();
 
 	[HideInInspector]
 	public Food food;
@@ -58,6 +58,8 @@ public class GrabAbility : ActiveAbility {
 			{
 				if (!food.isBag)
 				{
+					// Pressing again during the wait starts it over, so only one bag is made.
+					StopAllCoroutines ();
 					StartCoroutine (MakeBag ());
 				}
 				else
@@ -240,6 +242,7 @@ public class GrabAbility : ActiveAbility {
 
 	IEnumerator MakeBag()
 	{
+		Food grabbed = food;
 		UIController.Instance.FadeTo (Color.black, 1);
 		UIController.Instance.ShowProgressBar (grabSprite, 
 		                                       0, 
@@ -256,8 +259,8 @@ public class GrabAbility : ActiveAbility {
 
 		Food bagFood = foodBag.GetComponent<Food>();
 
-		if (food != null)
-			bagFood.size = food.size;
+		if (grabbed != null)
+			bagFood.size = grabbed.size;
 
 		bagFood.isBag = true;
 
@@ -288,6 +291,7 @@ public class GrabAbility : ActiveAbility {
 		}
 
 		// The original food is moved far out of the world instead of destroyed.
-		food.transform.position = new Vector3(999,999,999);
+		if (grabbed != null)
+			grabbed.transform.position = new Vector3(999,999,999);
 	}
 }

@@ -96,9 +96,9 @@ public class MakeChildAbility : ActiveAbility {
             }
         }
 
-        // This is the same list object held by GetAllysAbility, so RemoveAll below also drops used
-        // or child allies from the shared allies list.
-        List<AllyAbility> alliesToActivate = getAllysAbility.allies;
+        // A copy of GetAllysAbility's list, so RemoveAll below leaves used and child allies in the
+        // group.
+        List<AllyAbility> alliesToActivate = new List<AllyAbility>(getAllysAbility.allies);
         alliesToActivate.RemoveAll(o => o.iFuckedWithYou || o.GetAbility<ChildAbility>() != null);
         var female = alliesToActivate.RandomItem();
 
@@ -257,6 +257,8 @@ public class MakeChildAbility : ActiveAbility {
             // units right of and one above the player.
             var loadPosition = Player.Instance.transform.position + (Vector3.up + Vector3.right * 2);
             var grownChild = MakeChild();
+            // A grown child is no unborn one of the litter.
+            childs.Remove(grownChild);
             grownChild.ForceStart();
             grownChild.animal.transform.position = loadPosition;
             GrownChild savedGrownChild = new GrownChild(grownChild, loadPosition);

@@ -37,12 +37,12 @@ public class Mission : MonoBehaviour {
             if (generate) {
                 Generate();
             }
-            // Progress always restarts at task 0 here, regardless of the saved value.
-            currentTask = 0;
+            // Progress goes on from the saved task.
+            currentTask = PlayerPrefs.GetInt("Mission_" + name + "_progress", 0);
             if (currentTask >= tasks.Count) {
-                // Only reached with an empty list: one in five times, index 1 is saved with no
-                // task generated.
-                if (Random.value < 0.2f) {
+                // Past the saved tasks: one in five times, when a second task exists, it restarts
+                // at index 1; otherwise tasks are generated up to the saved index.
+                if (tasks.Count > 1 && Random.value < 0.2f) {
                     currentTask = 1;
                     PlayerPrefs.SetInt("Mission_" + name + "_progress", 1);
                 } else {

@@ -131,15 +131,17 @@ public class MissionManager : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Indices past the end fall back to 0; unlike NextMission the OnWinLevel handler is not moved.
+    /// Indices past the end fall back to 0; as in NextMission the OnWinLevel handler moves along.
     /// </summary>
     public void SetMission(int index, bool isAgeChanged = false){
 		if (index >= levels.Length) {
 			index = 0;
 		}
+        GameEvents.OnWinLevel -= currentMission.CompleteCurrentTask;
 		currentMission.gameObject.SetActive(false);
 		levels [index].gameObject.SetActive(true);
 		currentMission = levels [index];
+        GameEvents.OnWinLevel += currentMission.CompleteCurrentTask;
         currentLevel = index;
         if (isAgeChanged) {
             for (int i = 1; i < Mission.Instance.tasks.Count; i++) {

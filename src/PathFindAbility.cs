@@ -229,7 +229,7 @@ public class PathFindAbility : PassiveAbility
             for (int i = 0; i <= steps; i++)
             {
                 CalculateVelocity(oPos);
-                oPos += dir;
+                oPos += dir * pickNextWaypointDist;
             }
         }
     }
@@ -346,7 +346,7 @@ public class PathFindAbility : PassiveAbility
             {
                 // When the target should be looked at, the returned vector carries an angle in its
                 // y part instead of a velocity.
-                return new Vector3(0, Vector3.Angle(targetPoint, target.position));
+                return new Vector3(0, Vector3.Angle(tr.forward, target.position - tr.position));
             }
             else
             {

@@ -82,8 +82,11 @@ public class PredatorAbility : PassiveAbility {
 
                     CheckAnimalTag(ref otherAnimal);
 
-                    eatAbility.food = Food.Check(item);
-                    eatAbility.CheckItem(item);
+                    if (eatAbility != null)
+                    {
+                        eatAbility.food = Food.Check(item);
+                        eatAbility.CheckItem(item);
+                    }
                     return true;
                 }
                 else itemsToCheck.Add(health);
@@ -98,7 +101,7 @@ public class PredatorAbility : PassiveAbility {
 		base.UncheckItem(item);
 
         // Food is cleared only if the item was an activator of the eat ability.
-        if (eatAbility.RemoveActivator(item))
+        if (eatAbility != null && eatAbility.RemoveActivator(item))
             eatAbility.food = null;
         
         var otherAnimal = item.GetComponentInChildren<Animal>(true);

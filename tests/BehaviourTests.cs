@@ -247,7 +247,11 @@ public class BehaviourTests : GameTest
         Assert.Equal("food", deer.tag);
         Assert.Same(deer.GetComponent<Food>(), eat.food);
         Assert.True(eat.button.gameObject.activeSelf);
-        Assert.True(player.GetAbility<GrabAbility>().active);
+        var grab = player.GetAbility<GrabAbility>();
+        Assert.True(grab.active);
+        grab.Act();
+        Run(3.1f);
+        Assert.True(grab.foodInMouth.isBag);
     }
 
     static Door NewDoor()
@@ -319,6 +323,7 @@ public class BehaviourTests : GameTest
 
         player.transform.position = Z(28);
         wolf.transform.position = Z(5);
+        var deer = NewBot(Z(5.5f), Side.Neutral);
         Run(0.2f);
         Assert.True(agressive.activated);
 
@@ -327,6 +332,12 @@ public class BehaviourTests : GameTest
         Run(0.2f);
         Assert.False(agressive.activated);
         Assert.Same(wolf.transform, wolf.GetAbility<PathFindAbility>().target);
+
+        deer.transform.position = Z(-50);
+        player.transform.position = Z(15);
+        Run(0.2f);
+        Assert.True(agressive.activated);
+        Assert.True(wolf.GetAbility<MoveAbility>().active);
     }
 
     [Fact]
@@ -387,5 +398,11 @@ public class BehaviourTests : GameTest
         Run(0.2f);
         Assert.Null(eat.food);
         Assert.False(eat.active);
+
+        var hyena = NewBot(Z(-21.5f), Side.Enemie, typeof(AttackAbility), typeof(GrabAbility), typeof(PredatorAbility));
+        Run(0.2f);
+        Assert.True(hyena.GetAbility<GrabAbility>().active);
+        deer.transform.position = Z(50);
+        Run();
     }
 }

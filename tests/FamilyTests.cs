@@ -99,8 +99,13 @@ public class FamilyTests : GameTest
         GrabAbility grab = player.GetAbility<GrabAbility>();
         Food food = Scene.Food(new Vector3(1, 0, 0));
         EngineHost.Frame();
+        Food other = Scene.Food(new Vector3(-1, 0, 0));
+        EngineHost.Frame();
         Assert.True(player.GetAbility<EatAbility>().button.gameObject.activeSelf);
         grab.button.Click();
+        EngineHost.Run(1);
+        grab.button.Click();
+        food.transform.position = new Vector3(50, 0, 0);
         EngineHost.Run(2.9f);
         Assert.Null(grab.foodInMouth);
         EngineHost.Run(0.2f);
@@ -110,6 +115,7 @@ public class FamilyTests : GameTest
         Rigidbody rb = bag.GetComponent<Rigidbody>();
         Assert.True(rb.isKinematic);
         Assert.Equal(999f, food.transform.position.y);
+        Assert.Equal(-1f, other.transform.position.x);
         grab.Act();
         Assert.Null(bag.transform.parent);
         Assert.False(rb.isKinematic);
@@ -222,6 +228,7 @@ public class FamilyTests : GameTest
         get.level = 1;
         EngineHost.Frame();
         get.Act();
+        player.GetAbility<MakeChildAbility>().Act();
         Assert.Equal(2, get.allies.Count);
     }
 
@@ -343,6 +350,8 @@ public class FamilyTests : GameTest
         Bot grown = Object.FindObjectsOfType<Bot>()[2];
         Assert.Equal(1.5f, grown.transform.localScale.x);
         Assert.Equal(2f, grown.transform.position.x);
+        make.AllDie();
+        Assert.Equal(100f, grown.GetAbility<Health>().Value);
         make.Restart();
         Assert.Equal(0, PlayerPrefs.GetInt("grownChildsCount"));
     }

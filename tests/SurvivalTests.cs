@@ -89,10 +89,15 @@ public class SurvivalTests : GameTest
         var p = NewPlayer(typeof(MoveAbility));
         p.transform.rotation = Quaternion.Euler(30, 0, 0);
         p.rb.velocity = new Vector3(0, -2, 0);
-        Get<MoveAbility>(p).moveDirection = new Vector3(1, 0, 1);
+        var move = Get<MoveAbility>(p);
+        move.moveDirection = new Vector3(1, 0, 1);
+        move.moveSound = new AudioClip("step");
         Run(0.15f);
         Assert.Equal(Mathf.Sqrt(0.5f), p.rb.velocity.z, 3);
         Assert.Equal(-2, p.rb.velocity.y, 3);
+        move.refreshTime = 0.02f;
+        Run(0.1f);
+        Assert.True(p.audioSource.isPlaying);
     }
 
     [Fact]
@@ -144,7 +149,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void AttackWithLowEnduranceSwingsOnce()
+    public void AttackWithLowEnduranceIsRefused()
     {
         var attack = PlayerAttack(10);
         var enemy = NewBot(Near, Side.Enemie);
@@ -152,9 +157,9 @@ public class SurvivalTests : GameTest
         Get<Endurance>(attack).Value = 3;
         attack.Act();
         Swing(attack);
-        Assert.Equal(90, Hp(enemy));
-        Assert.Equal(0, Get<Endurance>(attack).Value);
-        Assert.Equal(1, attack.animal.animator.GetTriggerCount("attack"));
+        Assert.Equal(100, Hp(enemy));
+        Assert.Equal(3, Get<Endurance>(attack).Value);
+        Assert.Equal(0, attack.animal.animator.GetTriggerCount("attack"));
     }
 
     [Fact]

@@ -52,7 +52,7 @@ public class WorldTests : GameTest, IDisposable
     [Fact]
     public void Job25_WorldItemsSpawnAtPointsAndKeepCount()
     {
-        var apples = Item("apple", 3, true, 0, false, "food");
+        var apples = Item("apple", 3, true, 0, true, "food");
         var nuts = Item("nut", 4, false, 2, true, "food");
         Items(apples, nuts);
         Assert.Equal(Positions(apples.pointsContainer), Positions(apples.container));
@@ -65,6 +65,9 @@ public class WorldTests : GameTest, IDisposable
         Assert.Equal(2, now.Count);
         Assert.DoesNotContain(freed, now);
         Assert.Equal(3, apples.container.childCount);
+        UnityEngine.Object.Destroy(apples.container.GetChild(0).gameObject);
+        EngineHost.Run(0.2f);
+        Assert.Equal(Positions(apples.pointsContainer), Positions(apples.container));
     }
 
     [Fact]
@@ -133,6 +136,14 @@ public class WorldTests : GameTest, IDisposable
         Assert.Equal("Eat\n0/1", missions.pauseMissionName.text);
         player.GetAbility<EatAbility>().button.Click();
         EngineHost.Run(2);
+        Assert.Equal(1, missions.currentMission.currentTask);
+        PlayerPrefs.Save();
+        Scene.Open();
+        Scene.World();
+        ClearWinLevel();
+        missions = Scene.Missions(new Task(TaskType.Eat, 1), new Task(TaskType.KillPeacefulAnimal, 1));
+        Scene.Animal<Player>("Player", Vector3.zero, Animal.Side.Ally, false);
+        EngineHost.Frame();
         Mission mission = missions.currentMission;
         Assert.Equal(1, mission.currentTask);
         Assert.Equal("KillPeacefulAnimal", missions.missionName.text);
@@ -163,10 +174,17 @@ public class WorldTests : GameTest, IDisposable
         Assert.Same(missions.levels[1], missions.currentMission);
         Assert.Equal("KillPredator", missions.missionName.text);
         missions.currentMission.launchNext = true;
-        Assert.True(Mission.Progress(TaskType.KillPredator));
+        GameEvents.WinLevel();
         Assert.Same(missions.levels[0], missions.currentMission);
         Assert.Equal(0, PlayerPrefs.GetInt("currentLevel"));
         Assert.Equal(0, PlayerPrefs.GetInt("Mission_Mission_progress"));
+
+        Scene.Open();
+        Missions(1, new Task[0]);
+        Scene.Animal<Player>("Player", Vector3.zero, Animal.Side.Ally, false);
+        UnityEngine.Random.InitState(14);
+        EngineHost.Frame();
+        Assert.Single(Mission.Instance.tasks);
     }
 
     [Fact]
@@ -315,6 +333,10 @@ public class WorldTests : GameTest, IDisposable
         button.GetComponent<RewardedVideo>().Show();
         Assert.Equal(health.maxValue, health.Value);
         Assert.True(player.GetAbility<MoveAbility>().gameObject.activeSelf);
+        Assert.False(button.gameObject.activeSelf);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        health.ApplyDamage(1000, true, false);
+        EngineHost.Frame();
         Assert.False(button.gameObject.activeSelf);
     }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         bool playing;
-        bool paused;
 
         public bool isPlaying { get { return playing; } }
         // Host: the last clip given to PlayOneShot and how many one-shots were played.
@@ -25,16 +24,8 @@ namespace UnityEngine
             oneShotCount++;
         }
 
-        public void Play() { playing = clip != null; paused = false; }
-        public void Stop() { playing = false; paused = false; }
+        public void Play() { playing = clip != null; }
 
-        public void Pause()
-        {
-            paused = playing || paused;
-            playing = false;
-        }
-
-        // Resumes the clip; a source with a clip that was never started starts playing too.
-        public void UnPause() { Play(); }
+        public void Pause() { playing = false; }
     }
 }
