@@ -54,7 +54,7 @@ public class ChildAbility : PassiveAbility
 
         if (home != null)
         {
-            runTargetTransform = (new GameObject("childRunTarget")).transform;
+            runTargetTransform = new GameObject("childRunTarget").transform;
             runTargetTransform.position = home.position;
         }
 
@@ -75,7 +75,7 @@ public class ChildAbility : PassiveAbility
         // The run target is created here as well, in case home is assigned after start.
         if (runTargetTransform == null && home != null)
         {
-            runTargetTransform = (new GameObject("childRunTarget")).transform;
+            runTargetTransform = new GameObject("childRunTarget").transform;
             runTargetTransform.position = home.position;
         }
 

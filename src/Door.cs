@@ -30,7 +30,7 @@ public class Door : MonoBehaviour
         switch (state)
         {
             case DoorState.Opening:
-                angleDelta *= 1 * SideToAngleSign();
+                angleDelta *= SideToAngleSign();
                 transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles + angleDelta);
                 // Stopping is based on elapsed time, not angle, so the final angle can drift by
                 // frame-time variation.

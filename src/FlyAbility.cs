@@ -123,7 +123,7 @@ public class FlyAbility : MoveAbility {
 				move.moveDirection.z,
 				(
 					flying ?
-						currentSpeed * (flyBackward ? -0.5f : (1f * (endurance.Value > 0 ? 1 : 0.8f) )) :
+						currentSpeed * (flyBackward ? -0.5f : (endurance.Value > 0 ? 1 : 0.8f)) :
 						0
 				) + move.moveDirection.y);
 		}

@@ -67,7 +67,7 @@ public class GamePrefabs : MonoBehaviour
 
         void SpawnItem(Transform point) {
             var spawnRotation = randomYRotation ? QuaternionExtensions.RandomYRotation() : point.rotation;
-            var newItem = Instantiate(items.RandomItem(), point.position, spawnRotation) as GameObject;
+            var newItem = Instantiate(items.RandomItem(), point.position, spawnRotation);
             newItem.transform.parent = container;
             // An empty tag leaves the prefab's tag.
             if (!string.Equals(tag, string.Empty))

@@ -69,7 +69,7 @@ public class GetAllysAbility : ActiveAbility {
 		// above; a zero or negative gap spawns none.
 		for (int i = childsCount; i < alliesCount; i++)
 		{
-			GameObject allyGo = Instantiate (GamePrefabs.Instance.allys.RandomItem (), this.animal.transform.position.RandomizeXZ (2f), this.animal.transform.rotation) as GameObject;
+			GameObject allyGo = Instantiate (GamePrefabs.Instance.allys.RandomItem (), this.animal.transform.position.RandomizeXZ (2f), this.animal.transform.rotation);
 
 			Animal animal = allyGo.GetComponent<Animal>();
 			AllyAbility ally = animal.GetAbility<AllyAbility>();
@@ -95,7 +95,7 @@ public class GetAllysAbility : ActiveAbility {
 		Object ally = activators.FindAll (o => o as AllyAbility != null).RandomItem();
 
 		if (ally != null)
-			AddAlly ((ally as AllyAbility));
+			AddAlly (ally as AllyAbility);
 	}
 
 	public void AddAlly(AllyAbility ally)

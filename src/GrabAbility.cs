@@ -157,7 +157,7 @@ public class GrabAbility : ActiveAbility {
 					foundActiveChild = true;
 				}
 			}
-			if (makeChildAbility != null && foundActiveChild != false)
+			if (makeChildAbility != null && foundActiveChild)
 			{
 				buttonImage.sprite = feedSprite;
 			}
@@ -255,7 +255,7 @@ public class GrabAbility : ActiveAbility {
 
 		UIController.Instance.FadeTo (new Color(0,0,0, 0), 1);
 
-		GameObject foodBag = GameObject.Instantiate (GamePrefabs.Instance.FoodBag, animal.transform.position, Quaternion.identity) as GameObject;
+		GameObject foodBag = GameObject.Instantiate (GamePrefabs.Instance.FoodBag, animal.transform.position, Quaternion.identity);
 
 		Food bagFood = foodBag.GetComponent<Food>();
 

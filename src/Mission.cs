@@ -26,7 +26,7 @@ public class Mission : MonoBehaviour {
 	/// current task reports.
 	/// </summary>
 	public static bool Progress(TaskType progressType, int count = 1){
-        if (MissionManager.Instance == null || MissionManager.Instance.missionMode == false)
+        if (MissionManager.Instance == null || !MissionManager.Instance.missionMode)
             return false;
         return Instance.currentTask < Instance.tasks.Count && Instance.tasks[Instance.currentTask].SetProgress(progressType, count);
 	}
@@ -83,7 +83,7 @@ public class Mission : MonoBehaviour {
 		PlayerPrefs.SetInt("Mission_" + name + "_progress", currentTask);
         if (currentTask>=tasks.Count){
 			if (launchNext) {
-				PlayerPrefs.SetInt (("Mission_" + name + "_progress"), 0);
+				PlayerPrefs.SetInt ("Mission_" + name + "_progress", 0);
 				MissionManager.Instance.NextMission ();
 				return;
 			} else {
@@ -101,7 +101,7 @@ public class Mission : MonoBehaviour {
 
     public void CompleteCurrentTask() {
         Task current = tasks[currentTask];
-        if (MissionManager.Instance.missionMode == true && current != null) {
+        if (MissionManager.Instance.missionMode && current != null) {
             Progress(current.type, current.neededProgress);
         }
     }
