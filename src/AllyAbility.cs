@@ -159,10 +159,9 @@ public class AllyAbility : PassiveAbility
 
     public void SetAlly(Animal animal)
     {
-        var animalAsBot = animal as Bot;
         // The animal given is also removed from the bot list; the cast gives null when it is not a
         // Bot.
-        BotManager.Instance.bots.Remove(animalAsBot);
+        BotManager.Instance.bots.Remove(animal as Bot);
         peacefulAbility.AddDeactivator(this);
         isAlly = true;
         ally = animal;
@@ -179,8 +178,7 @@ public class AllyAbility : PassiveAbility
         base.OnDestroy();
         if (ally != null)
         {
-            var get = ally.GetAbility<GetAllysAbility>();
-            get.allies.Remove(this);
+            ally.GetAbility<GetAllysAbility>().allies.Remove(this);
         }
     }
 }

@@ -35,7 +35,6 @@ public class EatAbility : ActiveAbility
         if (food != null && isEating)
         {
             animal.animator.SetTrigger("eating");
-            float prevValue = food.progress;
             // Food.Eat returns how much was eaten this frame. The food can be gone afterwards, so
             // it is checked again below.
             float eatenTimed = food.Eat(this, eatSpeed * Time.deltaTime);
@@ -50,8 +49,7 @@ public class EatAbility : ActiveAbility
                 {
                     // satietyRestore is a percentage of maximum satiety per unit eaten. For
                     // example, 2 units at 10 % with a maximum of 100 gives 20.
-                    float val = eatenTimed * food.satietyRestore * 0.01f * satiety.maxValue;
-                    satiety.Value += val;
+                    satiety.Value += eatenTimed * food.satietyRestore * 0.01f * satiety.maxValue;
                 }
             }
         }

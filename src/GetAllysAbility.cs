@@ -63,8 +63,7 @@ public class GetAllysAbility : ActiveAbility {
 			}
 		}
 
-		int childsCount = 0;
-		childsCount = PlayerPrefs.GetInt ("childsCount");
+		int childsCount = PlayerPrefs.GetInt ("childsCount");
 		// Only alliesCount minus childsCount random allies are spawned, since children were added
 		// above; a zero or negative gap spawns none.
 		for (int i = childsCount; i < alliesCount; i++)

@@ -247,14 +247,12 @@ public class MakeChildAbility : ActiveAbility {
     }
 
     public void LoadGrownsChilds() {
-        int grownsChildrenCount = 0;
-        grownsChildrenCount = PlayerPrefs.GetInt("grownChildsCount");
+        int grownChildsCount = PlayerPrefs.GetInt("grownChildsCount");
 
-        for (int i = 0; i < grownsChildrenCount; i++)
+        for (int i = 0; i < grownChildsCount; i++)
         {
-            var positionString = PlayerPrefs.GetString("grownChild_" + i);
-            // The saved position string is read but not used; every grown child is placed two
-            // units right of and one above the player.
+            // The saved position is not used; every grown child is placed two units right of and
+            // one above the player.
             var loadPosition = Player.Instance.transform.position + (Vector3.up + Vector3.right * 2);
             var grownChild = MakeChild();
             // A grown child is no unborn one of the litter.
@@ -269,30 +267,24 @@ public class MakeChildAbility : ActiveAbility {
 
     public void AddGrownChild(ChildAbility grownChild) {
 
-        int childsCount = 0;
         // The saved count is incremented by one while all list positions are rewritten, so the
         // stored count and the number of position keys can differ if the list was not loaded
         // first.
-        childsCount = PlayerPrefs.GetInt("grownChildsCount");
+        int grownChildsCount = PlayerPrefs.GetInt("grownChildsCount");
 
-        GrownChild newGrowChild = new GrownChild(grownChild, grownChild.animal.transform.position);
-        grownChilds.Add(newGrowChild);
-        PlayerPrefs.SetInt("grownChildsCount", childsCount + 1);
+        grownChilds.Add(new GrownChild(grownChild, grownChild.animal.transform.position));
+        PlayerPrefs.SetInt("grownChildsCount", grownChildsCount + 1);
         for (int i = 0; i < grownChilds.Count; i++)
         {
             PlayerPrefs.SetString("grownChild_" + i, grownChilds[i].position.ToString());
         }
-        this.childsCount--;
-        PlayerPrefs.SetInt("childsCount", this.childsCount);
+        childsCount--;
+        PlayerPrefs.SetInt("childsCount", childsCount);
         PlayerPrefs.Save();
     }
 
     public void RemoveGrownChild(ChildAbility grownChild) {
 
-        int childsCount = 0;
-
-        childsCount = PlayerPrefs.GetInt("grownChildsCount");
-        GrownChild newGrowChild = new GrownChild(grownChild, grownChild.animal.transform.position);
         for (int i = 0; i < grownChilds.Count; i++)
         {
             if (grownChilds[i].child == grownChild) {
@@ -368,9 +360,8 @@ public class MakeChildAbility : ActiveAbility {
     }
 
     public void StartGrowUp() {
-        foreach (var item2 in childs)
+        foreach (var item in childs)
         {
-            var item = item2;
             item.GrowUp();
 
             var child = item.GetAbility<AllyAbility>();

@@ -145,8 +145,7 @@ public class PathFindAbility : PassiveAbility
     {
         while (true)
         {
-            float v = TrySearchPath();
-            yield return new WaitForSeconds(v);
+            yield return new WaitForSeconds(TrySearchPath());
         }
     }
 
@@ -246,16 +245,15 @@ public class PathFindAbility : PassiveAbility
     {
         if (!canMove) return;
 
-        Vector3 verticalVelocity;
-        verticalVelocity = CalculateVelocity(GetFeetPosition());
+        Vector3 velocity = CalculateVelocity(GetFeetPosition());
 
         // Rotate towards targetDirection (filled in by CalculateVelocity)
         RotateTowards(targetDirection);
 
-        Debug.DrawRay(animal.transform.position + Vector3.up * 2, verticalVelocity, Color.red);
+        Debug.DrawRay(animal.transform.position + Vector3.up * 2, velocity, Color.red);
         Debug.DrawRay(animal.transform.position + Vector3.up * 2, targetDirection, Color.blue);
 
-        moveDirection = (verticalVelocity).XZ();
+        moveDirection = velocity.XZ();
 
         if (target != null)
         {
