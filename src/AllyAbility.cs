@@ -127,15 +127,15 @@ public class AllyAbility : PassiveAbility
 
     public override bool CheckItem(GameObject item)
     {
-        var abil = item.GetComponent<Animal>();
-        if (abil != null)
+        var otherAnimal = item.GetComponent<Animal>();
+        if (otherAnimal != null)
         {
-            var agr = abil.GetAbility<AgressiveAbility>();
+            var agressive = otherAnimal.GetAbility<AgressiveAbility>();
             // Only animals whose aggressive behaviour is active when they enter the trigger become
             // enemies. The same one can be added more than once.
-            if (agr != null && agr.activated)
+            if (agressive != null && agressive.activated)
             {
-                enemies.Add(agr);
+                enemies.Add(agressive);
             }
         }
 
@@ -144,13 +144,13 @@ public class AllyAbility : PassiveAbility
 
     public override void UncheckItem(GameObject item)
     {
-        var abil = item.GetComponent<Animal>();
-        if (abil != null)
+        var otherAnimal = item.GetComponent<Animal>();
+        if (otherAnimal != null)
         {
-            var agr = abil.GetAbility<AgressiveAbility>();
-            if (agr != null)
+            var agressive = otherAnimal.GetAbility<AgressiveAbility>();
+            if (agressive != null)
             {
-                enemies.Remove(agr);
+                enemies.Remove(agressive);
             }
         }
 

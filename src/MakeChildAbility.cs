@@ -88,9 +88,9 @@ public class MakeChildAbility : ActiveAbility {
         {
             if (item != null)
             {
-                var gameObject = item as GameObject;
-                if (gameObject != null && gameObject.gameObject.CompareTag("Home")) {
-                    home = gameObject.transform;
+                var itemObject = item as GameObject;
+                if (itemObject != null && itemObject.CompareTag("Home")) {
+                    home = itemObject.transform;
                     break;
                 }
             }
@@ -121,10 +121,10 @@ public class MakeChildAbility : ActiveAbility {
 
         if (item.CompareTag("Home") && getAllysAbility.allies.Count > 0) {
             var haveAdult = false;
-            foreach (var item2 in getAllysAbility.allies)
+            foreach (var groupMember in getAllysAbility.allies)
             {
-                var ally = item2.GetAbility<AllyAbility>();
-                var child = item2.GetAbility<ChildAbility>();
+                var ally = groupMember.GetAbility<AllyAbility>();
+                var child = groupMember.GetAbility<ChildAbility>();
 
                 // The age test reads this animal's own AgeAbility, not the ally's; breeding needs
                 // ages[2] on the player.
@@ -364,15 +364,15 @@ public class MakeChildAbility : ActiveAbility {
         {
             item.GrowUp();
 
-            var child = item.GetAbility<AllyAbility>();
-            if (child != null) {
-                child.ForceStart();
+            var ally = item.GetAbility<AllyAbility>();
+            if (ally != null) {
+                ally.ForceStart();
                 // Children already recorded as grown are not re-added as allies, avoiding
                 // duplicates in the allies list.
                 if (!grownChilds.Exists(o => o.child == item))
                 {
-                    child.SetAlly(animal);
-                    getAllysAbility.allies.Add(child);
+                    ally.SetAlly(animal);
+                    getAllysAbility.allies.Add(ally);
                 }
             }
         }

@@ -39,7 +39,7 @@ public class PredatorAbility : PassiveAbility {
 
                     if (animal.side == Animal.Side.Neutral && health != null)
                     {
-                        CheckAnimalTag(ref animal);
+                        SetFoodTag(animal);
                         if (eatAbility != null)
                         {
                             eatAbility.food = Food.Check(animal.gameObject);
@@ -61,7 +61,7 @@ public class PredatorAbility : PassiveAbility {
         }
 	}
 
-    void CheckAnimalTag(ref Animal otherAnimal)
+    void SetFoodTag(Animal otherAnimal)
     {
         otherAnimal.tag = "food";
     }
@@ -80,7 +80,7 @@ public class PredatorAbility : PassiveAbility {
                 if (health.Value <= 0)
                 {
 
-                    CheckAnimalTag(ref otherAnimal);
+                    SetFoodTag(otherAnimal);
 
                     if (eatAbility != null)
                     {
