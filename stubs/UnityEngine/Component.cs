@@ -5,7 +5,7 @@ namespace UnityEngine
     {
         internal GameObject go;
         internal bool awoken;
-        internal bool started;
+        internal bool startSent;
         internal bool enabledSent;
 
         public GameObject gameObject { get { return go; } }

@@ -174,7 +174,7 @@ namespace UnityEngine
         {
             foreach (Component c in components.ToArray())
             {
-                if (c.started && c.enabledSent && !c.destroyed)
+                if (c.startSent && c.enabledSent && !c.destroyed)
                 {
                     Send(c, name);
                 }
@@ -189,9 +189,9 @@ namespace UnityEngine
                 any = false;
                 foreach (Component c in components.ToArray())
                 {
-                    if (!c.started && c.enabledSent && !c.destroyed)
+                    if (!c.startSent && c.enabledSent && !c.destroyed)
                     {
-                        c.started = true;
+                        c.startSent = true;
                         any = true;
                         Send(c, "Start");
                     }
