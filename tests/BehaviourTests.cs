@@ -32,7 +32,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Job16_CameraFollowsRigAndDragTurnsIt()
+    public void CameraFollowsRigAndDragTurnsIt()
     {
         var player = NewPlayer(Vector3.zero, typeof(MoveAbility), typeof(RotateCamAbility));
         var rot = player.GetAbility<RotateCamAbility>();
@@ -70,7 +70,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Job17_PathFindWalksToTargetAndStops()
+    public void PathFindWalksToTargetAndStops()
     {
         var bot = NewBot(Vector3.zero, Side.Neutral);
         var path = bot.GetAbility<PathFindAbility>();
@@ -87,7 +87,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Job18_WanderStandsOrWalksThenFleesWhenHurt()
+    public void WanderStandsOrWalksThenFleesWhenHurt()
     {
         Scene.World(new Vector3(0, 0, 8), new Vector3(8, 0, 8));
         var bot = NewBot(Vector3.zero, Side.Neutral, typeof(PeacefulAbility));
@@ -117,7 +117,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Job19_PredatorChasesAndAttacksPlayer()
+    public void PredatorChasesAndAttacksPlayer()
     {
         Scene.World();
         var player = NewPlayer(Z(6));
@@ -131,7 +131,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Job20_NeutralTurnsHostileOnFirstDamage()
+    public void NeutralTurnsHostileOnFirstDamage()
     {
         Scene.World(Z(-10));
         var player = NewPlayer(Z(8));
@@ -160,7 +160,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Job21_CalmBossFarFromPostWalksBack()
+    public void CalmBossFarFromPostWalksBack()
     {
         NewPlayer(Z(100));
         var boss = NewBoss();
@@ -175,7 +175,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Job22_AllyFollowsAndAttacksAggressor()
+    public void AllyFollowsAndAttacksAggressor()
     {
         Scene.World(Z(-20));
         var player = NewPlayer(Z(6));
@@ -199,7 +199,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Job23_MatchesTargetMoveType()
+    public void MatchesTargetMoveType()
     {
         var player = NewPlayer(Z(5), typeof(MoveAbility), typeof(FlyAbility), typeof(Endurance), typeof(FlightSpeedAbility));
         var fly = player.GetAbility<FlyAbility>();
@@ -235,7 +235,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Job24_DeadPreyInReachBecomesFood()
+    public void DeadPreyInReachBecomesFood()
     {
         var player = NewPredator();
         var deer = Scene.Animal<Animal>("Deer", Z(1.5f), Side.Neutral, false, typeof(Health));
@@ -274,7 +274,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Job26_DoorOpensToFacingSideStaysAndCloses()
+    public void DoorOpensToFacingSideStaysAndCloses()
     {
         var door = NewDoor();
         var walker = Walker(0, 90);
@@ -296,7 +296,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Fault_DoorMidCycleIgnoresSecondAnimal()
+    public void DoorMidCycleIgnoresSecondAnimal()
     {
         var door = NewDoor();
         var first = Walker(0, 90);
@@ -312,7 +312,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Fault_PredatorLetsGoByDistanceFromItsStartPoint()
+    public void PredatorLetsGoByDistanceFromItsStartPoint()
     {
         Scene.World();
         var player = NewPlayer(Z(10));
@@ -341,7 +341,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Fault_BossSoundsOnEveryActAndChasingBossIsNotRecalled()
+    public void BossSoundsOnEveryActAndChasingBossIsNotRecalled()
     {
         var player = NewPlayer(Z(100));
         var boss = NewBoss();
@@ -357,7 +357,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Fault_AllyFarFromLeaderDropsItsEnemies()
+    public void AllyFarFromLeaderDropsItsEnemies()
     {
         Scene.World(Z(-20));
         var player = NewPlayer(Vector3.zero);
@@ -374,7 +374,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void Fault_PredatorTakesOnlyNeutralCorpses()
+    public void PredatorTakesOnlyNeutralCorpses()
     {
         var player = NewPredator();
         var eat = player.GetAbility<EatAbility>();

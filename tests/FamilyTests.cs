@@ -93,7 +93,7 @@ public class FamilyTests : GameTest
     }
 
     [Fact]
-    public void Job06_GrabMakesBagCarriesAndDrops()
+    public void GrabMakesBagCarriesAndDrops()
     {
         Player player = Family();
         GrabAbility grab = player.GetAbility<GrabAbility>();
@@ -123,7 +123,7 @@ public class FamilyTests : GameTest
     }
 
     [Fact]
-    public void Job08_FlyTakesOffThrustsAndLandsOverGround()
+    public void FlyTakesOffThrustsAndLandsOverGround()
     {
         Scene.World();
         Player player = Make<Player>(p =>
@@ -157,7 +157,7 @@ public class FamilyTests : GameTest
     }
 
     [Fact]
-    public void Job09_RecruitFollowsIsSavedAndRespawned()
+    public void RecruitFollowsIsSavedAndRespawned()
     {
         Player player = Family(null, 0, new Task(TaskType.FindFemale, 1), new Task(TaskType.Eat, 9));
         Bot female = Beast("female", new Vector3(1.5f, 0, 0));
@@ -174,7 +174,7 @@ public class FamilyTests : GameTest
     }
 
     [Fact]
-    public void Job10_BreedGrowsFirstChildAndSavesIt()
+    public void BreedGrowsFirstChildAndSavesIt()
     {
         Player player = Family(null, 0, new Task(TaskType.MoveFemaleToHome, 1), new Task(TaskType.MakeAChild, 1),
             new Task(TaskType.GrowAChild, 1), new Task(TaskType.GetChildToAGroup, 1), new Task(TaskType.Eat, 9));
@@ -233,7 +233,7 @@ public class FamilyTests : GameTest
     }
 
     [Fact]
-    public void Job11_GrowAppliesNextAgeAndWraps()
+    public void GrowAppliesNextAgeAndWraps()
     {
         var ages = new List<Age> { NewAge(0.5f, 0.5f, "AttackAbility"), NewAge(0.8f, 0.8f, "AttackAbility", "MoveAbility"), NewAge(1.2f, 1.5f) };
         ages[0].uniqueOverrideSkin = new Material("baby");
@@ -261,7 +261,7 @@ public class FamilyTests : GameTest
     }
 
     [Fact]
-    public void Job12_SkinSetsEveryRendererSlot()
+    public void SkinSetsEveryRendererSlot()
     {
         Material[] mats = { new Material("a"), new Material("b"), new Material("c") };
         Bot bot = Make<Bot>(b =>

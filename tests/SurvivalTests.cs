@@ -57,7 +57,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void Job01_WalkUphillAlignsCapsBackTurns()
+    public void WalkUphillAlignsCapsBackTurns()
     {
         var slope = Scene.Add<BoxCollider>("ground");
         slope.gameObject.layer = LayerMask.NameToLayer("Ground");
@@ -101,7 +101,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void Job02_AttackHitsAfterDelayAndRewardsKill()
+    public void AttackHitsAfterDelayAndRewardsKill()
     {
         var task = new Task(TaskType.KillPredator, 3);
         Scene.Missions(task);
@@ -180,7 +180,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void Job03_EatRestoresByRatesAndRewards()
+    public void EatRestoresByRatesAndRewards()
     {
         var task = new Task(TaskType.Eat, 3);
         Scene.Missions(task);
@@ -230,7 +230,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void Job04_DrinkAtWaterAddsTwenty()
+    public void DrinkAtWaterAddsTwenty()
     {
         var drink = NewPlayer(typeof(DrinkAbility), typeof(WaterStat)).GetAbility<DrinkAbility>();
         Get<WaterStat>(drink).Value = 50;
@@ -278,7 +278,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void Job05_SleepAtHome()
+    public void SleepAtHome()
     {
         var p = Sleeper();
         Get<Sleepinness>(p).Value = 20;
@@ -291,7 +291,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void Job05_StatsFallAndForcedSleepKeepsOffAbilitiesOff()
+    public void StatsFallAndForcedSleepKeepsOffAbilitiesOff()
     {
         var p = Sleeper();
         p.rb.constraints = RigidbodyConstraints.FreezeRotation;
@@ -311,7 +311,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void Job07_HowlRefillsCoolsDownHoldsMove()
+    public void HowlRefillsCoolsDownHoldsMove()
     {
         var p = NewPlayer(typeof(HowlAbility), typeof(MoveAbility), typeof(Endurance));
         var howl = Get<HowlAbility>(p);
@@ -333,7 +333,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void Job13_UpgradeLevelsTakeEffect()
+    public void UpgradeLevelsTakeEffect()
     {
         var p = NewPlayer(typeof(AttackAbility), typeof(RegenerationAbility), typeof(FatigueAbility),
             typeof(FlightSpeedAbility), typeof(FlightDistanceAbility), typeof(FlightVectorAbility));
@@ -378,7 +378,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void Job14_RegenerationWhileFed()
+    public void RegenerationWhileFed()
     {
         var p = Regenerating(50);
         Run(1.05f);
@@ -401,7 +401,7 @@ public class SurvivalTests : GameTest
     }
 
     [Fact]
-    public void Job15_KeepStatsMaxedForPlayer()
+    public void KeepStatsMaxedForPlayer()
     {
         var p = NewPlayer(typeof(KeepStatsMaxedAbility), typeof(Health), typeof(Satiety), typeof(Endurance), typeof(Sleepinness));
         Get<KeepStatsMaxedAbility>(p).isPlayer = true;

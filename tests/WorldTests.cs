@@ -50,7 +50,7 @@ public class WorldTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Job25_WorldItemsSpawnAtPointsAndKeepCount()
+    public void WorldItemsSpawnAtPointsAndKeepCount()
     {
         var apples = Item("apple", 3, true, 0, true, "food");
         var nuts = Item("nut", 4, false, 2, true, "food");
@@ -125,7 +125,7 @@ public class WorldTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Job27_EatingAdvancesTask_WinLevelCompletes_TaskGeneratedAfterLast()
+    public void EatingAdvancesTask_WinLevelCompletes_TaskGeneratedAfterLast()
     {
         Scene.World();
         ClearWinLevel();
@@ -218,7 +218,7 @@ public class WorldTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Job28_CloudBalanceLoadedAtStart()
+    public void CloudBalanceLoadedAtStart()
     {
         GameManager.balanceSheetId = "s1";
         CloudHelper cloud = Cloud("500");
@@ -284,7 +284,7 @@ public class WorldTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Job29_TenAlternatingTapsUnlockCheats()
+    public void TenAlternatingTapsUnlockCheats()
     {
         CheatsFullVersion cheats = Cheats(true);
         Taps("LRLRLRLRL");
@@ -322,7 +322,7 @@ public class WorldTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Job30_ContinueAfterDeathResurrectsPlayer()
+    public void ContinueAfterDeathResurrectsPlayer()
     {
         Player player = Dying();
         var health = player.GetAbility<Health>();
